@@ -8,6 +8,6 @@ namespace CYVITIX.Beacon.Contract.Models
     [DataContract]
     public class BeaconConnectionRequest
     {
-        [DataMember(Order = 1)] public bool Available { get; set; } = true;
+        [DataMember(Order = 1, IsRequired = true)] public bool Available { get; set; } = true;
     }
 }
