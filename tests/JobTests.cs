@@ -203,8 +203,10 @@ public class JobTests(Servers servers)
         var response = await client.GetAsync("/api/v1/user/list-ann/notifications?page=2&pageSize=1");
 
         Assert.Equal(["third", "second", "first"], await Notifications(client, "list-ann"));
-        Assert.Equal(["second"], await Notifications(client, "list-ann", "?page=2&pageSize=1"));
-        var pagination = (await response.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("pagination");
+        Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+        var body = await response.Content.ReadFromJsonAsync<JsonElement>();
+        Assert.Equal(["second"], body.GetProperty("data").EnumerateArray().Select(n => n.GetProperty("content").GetProperty("text").GetString()));
+        var pagination = body.GetProperty("pagination");
         Assert.Equal(3, pagination.GetProperty("totalCount").GetInt32());
         Assert.Equal(3, pagination.GetProperty("totalPages").GetInt32());
     }

@@ -17,7 +17,8 @@ public class RuleTests
 
         Assert.Equal(new Payload("hi", 2), full.GetMessage<Payload>());
         Assert.Equal(("acme", "ann", NotificationType.Reminder), (full.TenantCode, full.UserId, full.NotificationType));
-        Assert.Equal(("acme", "ann"), (Signal.BuildSignal("Op", "acme", "ann", 1).TenantCode, Signal.BuildSignal("Op", "acme", "ann", 1).UserId));
+        var addressed = Signal.BuildSignal("Op", "acme", "ann", 1);
+        Assert.Equal(("acme", "ann"), (addressed.TenantCode, addressed.UserId));
         Assert.Null(Signal.BuildSignal("Op", "acme", 1).UserId);
         Assert.Null(Signal.BuildSignal("Op", 1).TenantCode);
         Assert.Equal(new Payload("raw", 1), web.GetMessage<Payload>());
