@@ -37,12 +37,12 @@ namespace CYVITIX.Beacon.Contract.Controllers
         public async Task<IActionResult> ConnectAsync([FromBody, NotNull] BeaconConnectionRequest request, CancellationToken cancellationToken = default)
         {
             // GetService with specific type or null
-            var storage = await _discoverableBeaconService.GetServiceAsync(cancellationToken)
+            var service = await _discoverableBeaconService.GetServiceAsync(cancellationToken)
                 .ConfigureAwait(false);
             
-            if (storage is null)
+            if (service is null)
             {
-                // No storage
+                // No service
                 return FormatResponse( new ServiceNotAvaliableResponse( nameof(IBeaconService) ),   nameof( ConnectAsync ) );
 			}
 
@@ -50,7 +50,7 @@ namespace CYVITIX.Beacon.Contract.Controllers
             var callContext = ConfigureCallContext( _requestData, cancellationToken );
 
 			// do the process with the service
-			var response = await storage.ConnectAsync( request, callContext )
+			var response = await service.ConnectAsync( request, callContext )
                 .ConfigureAwait( false );
 
             return FormatResponse( response, nameof( ConnectAsync ) );
@@ -60,12 +60,12 @@ namespace CYVITIX.Beacon.Contract.Controllers
         public async Task<IActionResult> SignalAsync([FromBody, NotNull] SendSignalWebRequest request, CancellationToken cancellationToken = default)
         {
             // GetService with specific type or null
-            var storage = await _discoverableBeaconService.GetServiceAsync(cancellationToken)
+            var service = await _discoverableBeaconService.GetServiceAsync(cancellationToken)
                 .ConfigureAwait(false);
             
-            if (storage is null)
+            if (service is null)
             {
-                // No storage
+                // No service
                 return FormatResponse( new ServiceNotAvaliableResponse( nameof(IBeaconService) ),   nameof( SignalAsync ) );
 			}
 
@@ -76,14 +76,14 @@ namespace CYVITIX.Beacon.Contract.Controllers
             request.TenantCode = _requestData.TenantCode;
 
             // do the process with the service
-            var response = await storage.PublishAsync( request.ToSignal(), callContext )
+            var response = await service.PublishAsync( request.ToSignal(), callContext )
                 .ConfigureAwait( false );
 
             return FormatResponse( response, nameof( SignalAsync ) );
         }
 
         [AllowAnonymous, HttpGet( "tenant/user-availability" ), ProducesResponseType( typeof( ListResponse<OnlineUserStatusData> ), 200 ), ProducesResponseType( typeof( ServiceNotAvaliableResponse ), 503 ), ProducesResponseType( 401 )]
-        public async Task<IActionResult> ListTenantUserAvailabilitysync( CancellationToken cancellationToken = default )
+        public async Task<IActionResult> ListTenantUserAvailabilityAsync( CancellationToken cancellationToken = default )
         {
             // GetService with specific type or null
             var service = await _discoverableBeaconService.GetServiceAsync( cancellationToken )
@@ -92,7 +92,7 @@ namespace CYVITIX.Beacon.Contract.Controllers
             if (service is null)
             {
                 // No service
-                return FormatResponse( new ServiceNotAvaliableResponse( nameof( IBeaconService ) ), nameof( ListTenantUserAvailabilitysync ) );
+                return FormatResponse( new ServiceNotAvaliableResponse( nameof( IBeaconService ) ), nameof( ListTenantUserAvailabilityAsync ) );
             }
 
             // Configure call context - using it for cancellation and auth-token passing - both for backend & DB
@@ -107,7 +107,7 @@ namespace CYVITIX.Beacon.Contract.Controllers
             var response = await service.ListTenantOnlineUserStatusAsync( getRequest, callContext )
                 .ConfigureAwait( false );
 
-            return FormatListResponse( response, nameof( ListTenantUserAvailabilitysync ) );
+            return FormatListResponse( response, nameof( ListTenantUserAvailabilityAsync ) );
         }
 
         [AllowAnonymous, HttpGet("user/{userId}/availability"), ProducesResponseType(typeof(ObjectResponse<AvailabilityInquireResponse>), 200), ProducesResponseType(typeof(ServiceNotAvaliableResponse), 503), ProducesResponseType(401)]
