@@ -25,13 +25,10 @@ namespace CYVITIX.Beacon.Contract.Models
         [DataMember(Order = 5)] public DateTime LastActiveTime { get; set; }
 
         /// <summary>
-        /// An empty string means no active call; null is also treated as no call when availability
-        /// is read.
+        /// Pass an empty string when there is no active call; null is also treated as no call when
+        /// availability is read.
         /// </summary>
         [DataMember(Order = 6)]
-        /// <summary>
-        /// Pass empty string value when no active call
-        /// </summary>
         public string? ActiveCallId { get; set; }
 
         [DataMember(Order = 7)]

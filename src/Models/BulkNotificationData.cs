@@ -29,8 +29,8 @@ namespace CYVITIX.Beacon.Contract.Models
                 Content = new Dictionary<string, string>();
             }
             Content["contactId"] = contact.Id;
-            // Trim removes the joining space when one of the two names is empty; for example, "Ann
-            // " becomes "Ann".
+            // Trim removes the joining space when one of the two names is empty; for example,
+            // "Ann " becomes "Ann".
             Content["contactName"] = $"{contact.FirstName} {contact.LastName}".Trim();
             // Unlike the object overload, null values are written into the dictionary without
             // being replaced by empty strings.
