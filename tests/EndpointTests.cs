@@ -64,7 +64,7 @@ public sealed class Servers : IDisposable
 public class ServersCollection : ICollectionFixture<Servers>;
 
 [Collection("servers")]
-public class JobTests(Servers servers)
+public class EndpointTests(Servers servers)
 {
     private static async Task<JsonElement> Data(HttpResponseMessage response, HttpStatusCode expected = HttpStatusCode.OK)
     {
